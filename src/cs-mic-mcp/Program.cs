@@ -9,6 +9,7 @@ public class Program
         if (args.Contains("--stdio", StringComparer.InvariantCultureIgnoreCase))
         {
             var builder = Host.CreateApplicationBuilder(args);
+            builder.Logging.AddConsole(options => options.LogToStandardErrorThreshold = LogLevel.Trace);
 
             builder.Services.AddMcpServer()
                 .WithStdioServerTransport()

@@ -10,9 +10,9 @@ namespace cs_mic_mcp.Tools;
 public class MathTools
 {
     internal static IEnumerable<ICodedFunction> standardLibraryFunctions =
-               typeof(Initializer).Assembly.GetTypes().Where(type => !type.IsAbstract && typeof(CSMic.ICodedFunction).IsAssignableFrom(type))
+               typeof(Initializer).Assembly.GetTypes().Where(type => !type.IsAbstract && typeof(ICodedFunction).IsAssignableFrom(type))
                               .Select(Activator.CreateInstance)
-                              .OfType<CSMic.ICodedFunction>();
+                              .OfType<ICodedFunction>();
 
     [McpServerTool(), Description("Evaluate mathematical expressions deterministically using cs-mic, an expression parser. Use this tool instead of calculating arithmetic operations yourself. See the cs-mic function reference resource for supported functions.")]
     public static string Calculate(string expression)

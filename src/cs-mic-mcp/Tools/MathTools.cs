@@ -23,9 +23,7 @@ public class MathTools
 
         interpreter.Interpret(expression);
 
-        string result = interpreter.StringValue.IfNullOrWhiteSpace(interpreter.NumericValue.ToString(System.Globalization.CultureInfo.InvariantCulture));
-
-        return result;
+        return interpreter.StringValue.IfNullOrWhiteSpace(interpreter.NumericValue.ToString(System.Globalization.CultureInfo.InvariantCulture));
     }
 
     [McpServerTool(), Description("Search the functions supported by cs-mic. Use this when you need to know whether a mathematical function exists or what syntax it uses. If the search expression is empty, all functions are returned.")]
